@@ -1,0 +1,47 @@
+// Stand-ins for the native plug-ins: the expansion-file downloader, the low-latency sound player
+// and the share sheet.
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+/// <summary>The main expansion file is "main.obb" in Application.persistentDataPath once it is there.</summary>
+public static class GooglePlayDownloader
+{
+    public static bool RunningOnAndroid() { return Application.platform == RuntimePlatform.Android; }
+
+    public static void FetchOBB() { Debug.Log("expansion file requested"); }
+
+    public static string GetMainOBBPath(string expansionFilePath)
+    {
+        string path = Path.Combine(Application.persistentDataPath, "main.obb");
+        return File.Exists(path) ? path : null;
+    }
+}
+
+/// <summary>Gives each sound name an id and records each play.</summary>
+public static class AudioCenter
+{
+    static readonly List<string> names = new List<string>();
+    public static readonly List<string> played = new List<string>();
+
+    public static int loadSound(string name)
+    {
+        if (!names.Contains(name))
+            names.Add(name);
+        return names.IndexOf(name);
+    }
+
+    public static void playSound(int soundId, float volume) { played.Add(names[soundId]); }
+}
+
+namespace SWorker
+{
+    /// <summary>Prints what would be shared.</summary>
+    public static class SocialWorker
+    {
+        public static void CreateChooser(string message, string imagePath, System.Action<string> onResult)
+        {
+            Debug.Log("share: " + message + " [" + imagePath + "]");
+        }
+    }
+}
