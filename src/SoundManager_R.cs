@@ -22,14 +22,14 @@ public class SoundManager_R : MonoBehaviour
                 if (!_instance)
                 {
                     var obj = new GameObject("SoundManager");
-                    _instance = obj.AddComponent<SoundManager_R>();
 
-                    // Adds the two sources before Awake's lookup is needed. Awake has already run
-                    // during AddComponent, so audioList may be filled before these exist.
+                    // Adds the two sources first: Awake runs during AddComponent and fills
+                    // audioList from them.
                     for (int i = 0; i < 2; i++)
                     {
                         obj.AddComponent<AudioSource>();
                     }
+                    _instance = obj.AddComponent<SoundManager_R>();
                 }
             }
             return _instance;

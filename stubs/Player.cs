@@ -115,7 +115,7 @@ namespace UnityEngine
                 .SelectMany(g => g.components.OfType<MonoBehaviour>().Where(b => b.awoken)).ToList();
         }
 
-        internal static List<GameObject> SceneObjects()
+        public static List<GameObject> SceneObjects()
         {
             return objects.Where(g => !g.destroyed && !g.IsAsset).ToList();
         }

@@ -71,10 +71,10 @@ namespace UnityEngine
         /// <summary>GAME_PLATFORM names the platform (Android, IPhonePlayer, ...); by default it is not Android.</summary>
         public static RuntimePlatform platform = Enum.TryParse(Environment.GetEnvironmentVariable("GAME_PLATFORM"), out RuntimePlatform p) ? p : RuntimePlatform.LinuxPlayer;
 
-        /// <summary>GAME_DATA_PATH names the folder; by default "data" in the working folder.</summary>
+        /// <summary>GAME_DATA_PATH names the folder; by default "saves" in the working folder.</summary>
         public static string persistentDataPath
         {
-            get { return Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? "data"); }
+            get { return Path.GetFullPath(Environment.GetEnvironmentVariable("GAME_DATA_PATH") ?? "saves"); }
         }
 
         public static int targetFrameRate;

@@ -12,18 +12,27 @@ namespace UnityEngine.Events
 
     public abstract class UnityEventBase
     {
+        internal List<Delegate> persistent = new List<Delegate>();
         internal List<Delegate> calls = new List<Delegate>();
 
+        /// <summary>Removes the listeners added at run time; those set in the inspector stay.</summary>
         public void RemoveAllListeners() { calls.Clear(); }
+
+        internal IEnumerable<Delegate> All() { return persistent.Concat(calls).ToList(); }
 
         // A copy whose listeners on the original's objects call the clone's.
         internal UnityEventBase Remapped(Dictionary<object, object> map)
         {
             UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType());
-            foreach (Delegate d in calls)
-                copy.calls.Add(d.Target != null && map.TryGetValue(d.Target, out object target)
-                    ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d);
+            copy.persistent = persistent.Select(d => Remap(d, map)).ToList();
+            copy.calls = calls.Select(d => Remap(d, map)).ToList();
             return copy;
+        }
+
+        static Delegate Remap(Delegate d, Dictionary<object, object> map)
+        {
+            return d.Target != null && map.TryGetValue(d.Target, out object target)
+                ? Delegate.CreateDelegate(d.GetType(), target, d.Method) : d;
         }
     }
 
@@ -31,9 +40,12 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction call) { calls.Add(call); }
 
+        /// <summary>What the inspector wires.</summary>
+        public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
+
         public void Invoke()
         {
-            foreach (UnityAction call in calls.ToList())
+            foreach (UnityAction call in All())
                 call();
         }
     }
@@ -42,9 +54,11 @@ namespace UnityEngine.Events
     {
         public void AddListener(UnityAction<T0> call) { calls.Add(call); }
 
+        public void AddPersistentListener(UnityAction<T0> call) { persistent.Add(call); }
+
         public void Invoke(T0 arg0)
         {
-            foreach (UnityAction<T0> call in calls.ToList())
+            foreach (UnityAction<T0> call in All())
                 call(arg0);
         }
     }

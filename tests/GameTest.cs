@@ -17,6 +17,14 @@ public abstract class GameTest : IDisposable
         Player.Reset();
     }
 
+    /// <summary>Launches the game as the start program does; it reaches the title.</summary>
+    protected static void Boot() { Game.Program.Boot(); }
+
+    /// <summary>A typed command, as a player gives it to the start program.</summary>
+    protected static void Run(string command) { Assert.True(Game.Program.Run(command) || Player.quit); }
+
+    protected static string Screen() { return Game.Program.Print(); }
+
     public void Dispose()
     {
         Player.Reset();
