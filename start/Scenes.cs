@@ -17,6 +17,13 @@ namespace Game
             { "Boot", Boot },
             { "Start_R", StartScene },
             { "Main_R", MainScene },
+            { "EpisodeSelect_R", EpisodeSelectScene },
+            { "Album_R", AlbumScene },
+            { "StoryReader_R", StoryReaderScene },
+            { "MusicSelect_R", MusicSelectScene },
+            { "FreePlay_R", FreePlayScene },
+            { "ReBuild_R", ReBuildScene },
+            { "Setting_R", SettingScene },
         };
 
         static readonly List<GameObject> roots = new List<GameObject>();
