@@ -114,9 +114,9 @@ public class LongNote : INote
         line = _line;
         beat = _startBeat;
         joint = _startJoint;
-        // Length in beats from start to end, giving joint * 32 + beat for each end. The end beat's
-        // sign is reversed, though: start 1/0 and end 2/8 gives 32 - 56 = -24, not 40.
-        size = _startJoint * 32 + _startBeat - (_endJoint * 32 - _endBeat);
+        // Length in beats from start to end, giving joint * 32 + beat for each end: start 1/0 and
+        // end 2/8 gives 72 - 32 = 40.
+        size = _endJoint * 32 + _endBeat - (_startJoint * 32 + _startBeat);
     }
 
     public override string toString()

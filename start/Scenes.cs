@@ -24,6 +24,8 @@ namespace Game
             { "FreePlay_R", FreePlayScene },
             { "ReBuild_R", ReBuildScene },
             { "Setting_R", SettingScene },
+            { "InGame_R", InGameScene },
+            { "Result_R", ResultScene },
         };
 
         static readonly List<GameObject> roots = new List<GameObject>();
