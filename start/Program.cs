@@ -15,7 +15,7 @@ namespace Game
     /// </summary>
     public static class Program
     {
-        const string Help = "commands: press NAME [N] | type TEXT | slide NAME VALUE | tap X Y | hold X Y SECONDS"
+        const string Help = "commands: press NAME [N] | type TEXT | slide NAME VALUE | tap X Y [X Y ...] | hold X Y SECONDS"
             + " | swipe X1 Y1 X2 Y2 | back | wait SECONDS | scene NAME | quit";
 
         public static void Main(string[] args)
@@ -69,7 +69,7 @@ namespace Game
                     Player.Frames(1);
                     break;
                 case "tap":
-                    Finger(Number(w[1]), Number(w[2]), Number(w[1]), Number(w[2]), 0);
+                    Tap(w.Skip(1).Select(Number).ToArray());
                     break;
                 case "hold":
                     Finger(Number(w[1]), Number(w[2]), Number(w[1]), Number(w[2]), Number(w[3]));
@@ -99,6 +99,8 @@ namespace Game
             return !Player.quit;
         }
 
+        static string Name(Component c) { return c.name.Replace("(Clone)", ""); }
+
         static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
 
         // One finger: down at the start, moved to the end over three frames (or held still for the
@@ -115,9 +117,19 @@ namespace Game
             Player.Frames(1);
         }
 
-        static void Touch(TouchPhase phase, float x, float y)
+        // A finger at each x y pair, all down at once, lifted the next frame.
+        static void Tap(float[] xy)
         {
-            Input.touches = new[] { new Touch { fingerId = 0, phase = phase, position = new Vector2(x, y) } };
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+                Touch(phase, xy);
+            Input.touches = new Touch[0];
+            Player.Frames(1);
+        }
+
+        static void Touch(TouchPhase phase, params float[] xy)
+        {
+            Input.touches = Enumerable.Range(0, xy.Length / 2)
+                .Select(i => new Touch { fingerId = i, phase = phase, position = new Vector2(xy[2 * i], xy[2 * i + 1]) }).ToArray();
             Player.Frames(1);
         }
 
@@ -133,7 +145,7 @@ namespace Game
 
         static T Find<T>(IEnumerable<T> items, string name, int number) where T : Component
         {
-            T found = items.Where(i => string.Equals(i.name, name, StringComparison.OrdinalIgnoreCase)).Skip(number - 1).FirstOrDefault();
+            T found = items.Where(i => string.Equals(Name(i), name, StringComparison.OrdinalIgnoreCase)).Skip(number - 1).FirstOrDefault();
             if (found == null)
                 throw new ArgumentException("nothing named " + name + " on the screen");
             return found;
@@ -145,11 +157,11 @@ namespace Game
             StringBuilder s = new StringBuilder();
             s.AppendLine("== " + Player.activeScene + " ==");
             foreach (Text t in Visible<Text>().Where(t => t.text != ""))
-                s.AppendLine("  " + t.name + ": " + t.text.Replace("\n", " / "));
+                s.AppendLine("  " + Name(t) + ": " + t.text.Replace("\n", " / "));
             foreach (Slider slider in Visible<Slider>())
-                s.AppendLine("  " + slider.name + " = " + slider.value.ToString("F2", CultureInfo.InvariantCulture));
+                s.AppendLine("  " + Name(slider) + " = " + slider.value.ToString("F2", CultureInfo.InvariantCulture));
             foreach (InputField field in Visible<InputField>())
-                s.AppendLine("  " + field.name + " [" + field.text + "]");
+                s.AppendLine("  " + Name(field) + " [" + field.text + "]");
             if (InGameManager_R.instance && InGameManager_R.instance.gameObject.activeInHierarchy)
             {
                 s.AppendLine("  time " + InGameManager_R.instance.time.ToString("F2", CultureInfo.InvariantCulture));
@@ -163,8 +175,8 @@ namespace Game
             List<string> names = new List<string>();
             foreach (Button b in Buttons())
             {
-                int n = names.Count(x => x == b.name || x.StartsWith(b.name + " "));
-                names.Add(n == 0 ? b.name : b.name + " " + (n + 1));
+                int n = names.Count(x => x == Name(b) || x.StartsWith(Name(b) + " "));
+                names.Add(n == 0 ? Name(b) : Name(b) + " " + (n + 1));
             }
             s.AppendLine("  buttons: " + string.Join(", ", names));
             return s.ToString();

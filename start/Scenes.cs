@@ -26,6 +26,7 @@ namespace Game
             { "Setting_R", SettingScene },
             { "InGame_R", InGameScene },
             { "Result_R", ResultScene },
+            { "FileChooser", FileChooserScene },
         };
 
         static readonly List<GameObject> roots = new List<GameObject>();
@@ -216,6 +217,23 @@ namespace Game
             Press("Setting", canvas, main.OnSetting);
             Press("ReBuild", canvas, main.OnReBuild);
             Press("Album", canvas, main.OnAlbum);
+        }
+
+        // The file chooser panel, which no scene of the game opens; its rows list the working folder.
+        static void FileChooserScene()
+        {
+            GameObject canvas = Root("Canvas");
+            FileChooser chooser = Root("FileChooser").AddComponent<FileChooser>();
+            chooser.DirLabel = Label("Folder", canvas);
+            Label("FileLabel", canvas);
+            chooser.contentView = Obj("Content", canvas);
+            GameObject row = Player.Asset("File");
+            chooser.text = row.AddComponent<Text>();
+            FileManager file = row.AddComponent<FileManager>();
+            row.AddComponent<Button>().onClick.AddPersistentListener(file.CurrentItemSelect);
+            Press("Up", canvas, chooser.ChangeDirectoryParent);
+            Press("Confirm", canvas, chooser.Confirmfile);
+            Press("Close", canvas, chooser.CloseMenu);
         }
     }
 }
