@@ -8,7 +8,9 @@ using Xunit;
 /// <summary>Each test starts the engine afresh, with its own empty data folder.</summary>
 public abstract class GameTest : IDisposable
 {
-    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    // The share screenshot lands beside the data folder, so both go in a folder of the test's own.
+    readonly string testPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+    protected string dataPath { get { return Path.Combine(testPath, "saves"); } }
 
     protected GameTest()
     {
@@ -28,7 +30,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Player.Reset();
-        if (Directory.Exists(dataPath))
-            Directory.Delete(dataPath, true);
+        if (Directory.Exists(testPath))
+            Directory.Delete(testPath, true);
     }
 }
