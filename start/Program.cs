@@ -88,7 +88,7 @@ namespace Game
                     break;
                 case "scene":
                     SceneManager.LoadScene(w[1]);
-                    Player.Frames(2);
+                    Player.Frames(3);
                     break;
                 case "quit":
                     return false;
