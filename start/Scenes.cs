@@ -112,6 +112,20 @@ namespace Game
             Label("UserGold", canvas, "", "UserGold");
         }
 
+        // A screen with the bar that shows the player's level and gold and the shop button.
+        static GameObject BarCanvas()
+        {
+            GameObject canvas = Root("Canvas");
+            UserTexts(canvas);
+            Press("Purchase", canvas, null).tag = "Purchase";
+            return canvas;
+        }
+
+        static Sprite[] Ranks()
+        {
+            return new[] { Blank("rankD"), Blank("rankC"), Blank("rankB"), Blank("rankA"), Blank("rankS"), Blank("rankSS") };
+        }
+
         // ---- the first scene and the objects that keep themselves across loads ----
 
         static void Boot()
@@ -189,10 +203,9 @@ namespace Game
                 Press("RemoveAds", panel, () => store.BuyProductID(PurchaseDialogUIManager_R.productId1));
                 Press("ViewAD", panel, store.OnViewAD);
             }
-            Press("Coin100", panel, () => store.BuyProductID(PurchaseDialogUIManager_R.productId2));
-            Press("Coin600", panel, () => store.BuyProductID(PurchaseDialogUIManager_R.productId3));
-            Press("Coin1200", panel, () => store.BuyProductID(PurchaseDialogUIManager_R.productId4));
-            Press("Coin2500", panel, () => store.BuyProductID(PurchaseDialogUIManager_R.productId5));
+            foreach (string coins in new[] { PurchaseDialogUIManager_R.productId2, PurchaseDialogUIManager_R.productId3,
+                PurchaseDialogUIManager_R.productId4, PurchaseDialogUIManager_R.productId5 })
+                Press("Coin" + coins.Replace("coin", ""), panel, () => store.BuyProductID(coins));
             Press("Restore", panel, store.RestorePurchase);
             Press("Close", panel, () => panel.SetActive(false));
             return store;

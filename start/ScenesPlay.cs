@@ -156,7 +156,7 @@ namespace Game
             result.score = Label("Score", canvas);
             result.judge = Label("Judge", canvas);
             result.rank = Picture("Rank", canvas);
-            result.rankSprite = new[] { Blank("rankD"), Blank("rankC"), Blank("rankB"), Blank("rankA"), Blank("rankS"), Blank("rankSS") };
+            result.rankSprite = Ranks();
             result.fullcombo = Picture("FullCombo", canvas);
             Label("FullComboText", result.fullcombo.gameObject, "FULL COMBO");
             result.highscore = Picture("HighScore", canvas);

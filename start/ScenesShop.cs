@@ -8,9 +8,7 @@ namespace Game
     {
         static void FreePlayScene()
         {
-            GameObject canvas = Root("Canvas");
-            UserTexts(canvas);
-            Press("Purchase", canvas, null).tag = "Purchase";
+            GameObject canvas = BarCanvas();
 
             GameObject prefab = Player.Asset("MusicSlot");
             MusicSlot_R slot = prefab.AddComponent<MusicSlot_R>();
@@ -75,9 +73,7 @@ namespace Game
 
         static void ReBuildScene()
         {
-            GameObject canvas = Root("Canvas");
-            UserTexts(canvas);
-            Press("Purchase", canvas, null).tag = "Purchase";
+            GameObject canvas = BarCanvas();
 
             GameObject prefab = Player.Asset("ItemSlot");
             ItemSlot_R slot = prefab.AddComponent<ItemSlot_R>();

@@ -64,9 +64,7 @@ namespace Game
         static void MusicSelectScene()
         {
             EpisodeDB();
-            GameObject canvas = Root("Canvas");
-            UserTexts(canvas);
-            Press("Purchase", canvas, null).tag = "Purchase";
+            GameObject canvas = BarCanvas();
             MusicSelectUIManager_R ui = Root("UIManager").AddComponent<MusicSelectUIManager_R>();
             ui.episodeName = Label("EpisodeName", canvas);
             ui.episodeNumber = Label("EpisodeNumber", canvas);
@@ -95,7 +93,7 @@ namespace Game
             ui.judgeText = Label("Judge", canvas);
             ui.judgeText2 = Label("JudgeLabel", canvas, "JUDGE");
             ui.rank = Picture("Rank", canvas);
-            ui.rankSprite = new[] { Blank("rankD"), Blank("rankC"), Blank("rankB"), Blank("rankA"), Blank("rankS"), Blank("rankSS") };
+            ui.rankSprite = Ranks();
             ui.fullcombo = Picture("FullCombo", canvas);
             ui.fullComboSprite = Blank("fullCombo");
             Press("Setting", canvas, ui.OnSetting);

@@ -26,7 +26,8 @@ namespace GoogleMobileAds.Api
         public double Amount;
     }
 
-    public class InterstitialAd
+    /// <summary>What both kinds of ad share: a load always succeeds, and Show uses the ad up.</summary>
+    public abstract class LoadedAd
     {
         bool loaded;
 
@@ -36,9 +37,7 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public InterstitialAd(string adUnitId) { }
-
-        public void LoadAd(AdRequest request)
+        protected void Load()
         {
             loaded = true;
             OnAdLoaded?.Invoke(this, EventArgs.Empty);
@@ -52,43 +51,35 @@ namespace GoogleMobileAds.Api
                 return;
             loaded = false;
             OnAdOpening?.Invoke(this, EventArgs.Empty);
+            Watched();
             OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
+
+        protected virtual void Watched() { }
     }
 
-    public class RewardBasedVideoAd
+    public class InterstitialAd : LoadedAd
     {
-        bool loaded;
+        public InterstitialAd(string adUnitId) { }
 
+        public void LoadAd(AdRequest request) { Load(); }
+    }
+
+    public class RewardBasedVideoAd : LoadedAd
+    {
         public static RewardBasedVideoAd Instance { get; private set; } = new RewardBasedVideoAd();
 
         internal static void Reset() { Instance = new RewardBasedVideoAd(); }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-        public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdStarted;
         public event EventHandler<Reward> OnAdRewarded;
-        public event EventHandler<EventArgs> OnAdClosed;
-        public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public void LoadAd(AdRequest request, string adUnitId)
+        public void LoadAd(AdRequest request, string adUnitId) { Load(); }
+
+        protected override void Watched()
         {
-            loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
-        }
-
-        public bool IsLoaded() { return loaded; }
-
-        public void Show()
-        {
-            if (!loaded)
-                return;
-            loaded = false;
-            OnAdOpening?.Invoke(this, EventArgs.Empty);
             OnAdStarted?.Invoke(this, EventArgs.Empty);
             OnAdRewarded?.Invoke(this, new Reward { Type = "coin", Amount = 10 });
-            OnAdClosed?.Invoke(this, EventArgs.Empty);
         }
     }
 }

@@ -199,4 +199,10 @@ public class PlayTests : GameTest
         Assert.Contains("Score: 0010000", Screen());
         Assert.Contains("Judge: 100.00%", Screen());
     }
+
+    [Fact]
+    public void ALongNoteMadeFromItsEndsIsAsLongAsTheBeatsBetweenThem()
+    {
+        Assert.Equal(40f, new LongNote(0, 1, 2, 0, 8).size);
+    }
 }
