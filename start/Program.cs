@@ -40,12 +40,14 @@ namespace Game
             }
         }
 
-        /// <summary>Loads the first scene, as the player does on launch.</summary>
+        /// <summary>Loads the first scene, as the player does on launch, and gives it a second to move on.</summary>
         public static void Boot()
         {
             Scenes.Install();
             SceneManager.LoadScene("Boot");
             Player.Frames(3);
+            for (int i = 0; i < 60 && Player.activeScene == "Boot"; i++)
+                Player.Step();
         }
 
         /// <summary>Carries out one typed command; false ends the program.</summary>
