@@ -121,6 +121,19 @@ namespace Game
             return canvas;
         }
 
+        static readonly string[] levels = { "Basic", "Hard", "Pro" };
+
+        // The three difficulty buttons, each with an Image, its level number and its label.
+        static GameObject[] LevelButtons(GameObject parent, UnityAction<int> onChange, out GameObject[] numbers, out GameObject[] labels)
+        {
+            GameObject[] buttons = Many(3, i => Press(levels[i], parent, () => onChange(i)).gameObject);
+            foreach (GameObject button in buttons)
+                button.AddComponent<Image>();
+            numbers = Many(3, i => Label(levels[i] + "Level", buttons[i]).gameObject);
+            labels = Many(3, i => Label(levels[i] + "Label", buttons[i], levels[i].ToUpper()).gameObject);
+            return buttons;
+        }
+
         static Sprite[] Ranks()
         {
             return new[] { Blank("rankD"), Blank("rankC"), Blank("rankB"), Blank("rankA"), Blank("rankS"), Blank("rankSS") };

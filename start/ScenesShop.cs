@@ -33,17 +33,8 @@ namespace Game
             GameObject ready = Obj("PlayReady", canvas, false);
             GameObject ready2 = Obj("PlayReady2", canvas, false);
             ui.PlayReady = ready;
-            string[] levels = { "Basic", "Hard", "Pro" };
-            ui.levelBtnList = Many(3, i => Press(levels[i], ready, () => ui.OnChangeLevel(i)).gameObject);
-            ui.levelBtnList2 = Many(3, i => Press(levels[i], ready2, () => ui.OnChangeLevel(i)).gameObject);
-            foreach (GameObject button in ui.levelBtnList2)
-                button.AddComponent<Image>();
-            foreach (GameObject button in ui.levelBtnList)
-                button.AddComponent<Image>();
-            ui.levelTxtList = Many(3, i => Label(levels[i] + "Level", ui.levelBtnList[i]).gameObject);
-            ui.levelTxt2List = Many(3, i => Label(levels[i] + "Label", ui.levelBtnList[i], levels[i].ToUpper()).gameObject);
-            ui.levelTxtList2 = Many(3, i => Label(levels[i] + "Level", ui.levelBtnList2[i]).gameObject);
-            ui.levelTxt2List2 = Many(3, i => Label(levels[i] + "Label", ui.levelBtnList2[i], levels[i].ToUpper()).gameObject);
+            ui.levelBtnList = LevelButtons(ready, ui.OnChangeLevel, out ui.levelTxtList, out ui.levelTxt2List);
+            ui.levelBtnList2 = LevelButtons(ready2, ui.OnChangeLevel, out ui.levelTxtList2, out ui.levelTxt2List2);
             ui.levelSprite = Blanks("level", 4);
             GameObject[] panels = { ready, ready2 };
             ui.playReadyMusicName = Many(2, i => Label("SongName", panels[i]));

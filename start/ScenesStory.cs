@@ -82,12 +82,7 @@ namespace Game
             ui.nextComposer = Label("NextComposer", canvas);
             ui.prevBtn = new[] { Press("PrevSong", canvas, () => ui.OnChangeMusic(-1)).gameObject };
             ui.nextBtn = new[] { Press("NextSong", canvas, () => ui.OnChangeMusic(1)).gameObject };
-            string[] levels = { "Basic", "Hard", "Pro" };
-            ui.levelBtnList = Many(3, i => Press(levels[i], canvas, () => ui.OnChangeLevel(i)).gameObject);
-            ui.levelTxtList = Many(3, i => Label(levels[i] + "Level", ui.levelBtnList[i]).gameObject);
-            ui.levelTxt2List = Many(3, i => Label(levels[i] + "Label", ui.levelBtnList[i], levels[i].ToUpper()).gameObject);
-            foreach (GameObject button in ui.levelBtnList)
-                button.AddComponent<Image>();
+            ui.levelBtnList = LevelButtons(canvas, ui.OnChangeLevel, out ui.levelTxtList, out ui.levelTxt2List);
             ui.levelSprite = Blanks("level", 4);
             ui.scoreText = Label("Score", canvas);
             ui.judgeText = Label("Judge", canvas);
