@@ -18,6 +18,7 @@ public class ObbDownLoader : MonoBehaviour
 		}
 		else
 		{
+			expPath = GooglePlayDownloader.GetExpansionFilePath();
 			GooglePlayDownloader.FetchOBB();
 			StartCoroutine(loadLevel());
 		}

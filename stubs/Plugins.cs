@@ -4,16 +4,20 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
-/// <summary>The main expansion file is "main.obb" in Application.persistentDataPath once it is there.</summary>
+/// <summary>Expansion files are kept in Application.persistentDataPath; the main one is "main.obb".</summary>
 public static class GooglePlayDownloader
 {
     public static bool RunningOnAndroid() { return Application.platform == RuntimePlatform.Android; }
 
     public static void FetchOBB() { Debug.Log("expansion file requested"); }
 
+    public static string GetExpansionFilePath() { return Application.persistentDataPath; }
+
     public static string GetMainOBBPath(string expansionFilePath)
     {
-        string path = Path.Combine(Application.persistentDataPath, "main.obb");
+        if (expansionFilePath == null)
+            return null;
+        string path = Path.Combine(expansionFilePath, "main.obb");
         return File.Exists(path) ? path : null;
     }
 }
