@@ -143,11 +143,29 @@ namespace Game
                 .Select(g => g.GetComponent<T>()).Where(c => c != null);
         }
 
-        static List<Button> Buttons() { return Visible<Button>().Where(b => b.interactable).ToList(); }
+        static List<Button> Buttons() { return Visible<Button>().Where(b => b.interactable && !Covered(b)).ToList(); }
+
+        // What is drawn over a button takes its touch: a shown Lock over the rest of its slot, and an
+        // open dialog panel, drawn over the scene, over every button but its own.
+        static bool Covered(Button b)
+        {
+            Transform slot = b.transform.parent;
+            for (int i = 0; slot != null && b.name != "Lock" && i < slot.childCount; i++)
+                if (slot.GetChild(i).name == "Lock" && slot.GetChild(i).gameObject.activeSelf)
+                    return true;
+            GameObject panel = Player.SceneObjects().LastOrDefault(g => g.activeInHierarchy
+                && g.transform.parent != null && g.transform.parent.name == "DialogCanvas");
+            if (panel == null)
+                return false;
+            for (Transform t = b.transform; t != null; t = t.parent)
+                if (t.gameObject == panel)
+                    return false;
+            return true;
+        }
 
         static T Find<T>(IEnumerable<T> items, string name, int number) where T : Component
         {
-            T found = items.Where(i => string.Equals(Name(i), name, StringComparison.OrdinalIgnoreCase)).Skip(number - 1).FirstOrDefault();
+            T found = items.Where(i => Name(i) == name).Skip(number - 1).FirstOrDefault();
             if (found == null)
                 throw new ArgumentException("nothing named " + name + " on the screen");
             return found;

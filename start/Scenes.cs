@@ -248,8 +248,8 @@ namespace Game
         // The file chooser panel, which no scene of the game opens; its rows list the working folder.
         static void FileChooserScene()
         {
-            GameObject canvas = Root("Canvas");
-            FileChooser chooser = Root("FileChooser").AddComponent<FileChooser>();
+            GameObject canvas = Obj("FileChooser", Root("Canvas"));
+            FileChooser chooser = canvas.AddComponent<FileChooser>();
             chooser.DirLabel = Label("Folder", canvas);
             Label("FileLabel", canvas);
             chooser.contentView = Obj("Content", canvas);

@@ -183,6 +183,7 @@ public class PlayTests : GameTest
         Assert.Equal(2, db.lockEpisode);
         Assert.Equal(db.gold, PlayerPrefs.GetInt("PlayerData_Gold"));
 
+        Run("press OK");
         Run("press Share");
         Assert.Contains(Debug.logs, l => l.StartsWith("share: First Light Basic") && l.Contains(".png"));
         byte[] png = System.IO.File.ReadAllBytes(System.IO.Directory.GetFiles(System.IO.Path.GetDirectoryName(dataPath), "*.png")[0]);
@@ -193,7 +194,6 @@ public class PlayTests : GameTest
         Assert.Contains("AddGold: +0", Screen());
         Assert.Equal(gold, db.gold);
 
-        Run("press OK");
         Run("press Next");
         Assert.Equal("MusicSelect_R", Player.activeScene);
         Assert.Contains("Score: 0010000", Screen());

@@ -119,6 +119,7 @@ public class ServiceTests : GameTest
             Assert.Contains("FileLabel: chart.xml", Screen());
             Run("press Confirm");
             Assert.EndsWith("charts/chart.xml", FileChooser.dataPath);
+            Assert.DoesNotContain("Confirm", Screen());
 
             Run("scene FileChooser");
             FileChooser.isMusic = true;
@@ -126,6 +127,10 @@ public class ServiceTests : GameTest
             Run("press Confirm");
             Assert.EndsWith("music/song.ogg", FileChooser.musicPath);
             FileChooser.isMusic = false;
+
+            Run("scene FileChooser");
+            Run("press Close");
+            Assert.DoesNotContain("Close", Screen());
         }
         finally
         {

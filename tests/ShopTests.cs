@@ -10,7 +10,7 @@ public class ShopTests : GameTest
         Boot();
         Run("press Title");
         Run("press FreePlay");
-        Assert.Contains("buttons: Purchase, Back, Slot, Slot 2, Lock, Slot 3, Lock 2", Screen());
+        Assert.Contains("buttons: Purchase, Back, Slot, Lock, Lock 2", Screen());
 
         Run("press Lock");
         Assert.Contains("Context: Blue Hour의 잠금을 해제 하시겠습니까?", Screen());
@@ -19,12 +19,13 @@ public class ShopTests : GameTest
         Assert.Contains("Context: Blue Hour의 잠금이 해제 되었습니다.", Screen());
         Assert.Equal("24|25|", PlayerPrefs.GetString("PlayerData_PurchaseList"));
         Run("press OK");
+        Assert.Contains("buttons: Purchase, Back, Slot, Slot 2, Lock", Screen());
         Run("press Lock");
         Run("press Yes");
         Assert.Contains("Context: 골드가 부족합니다.", Screen());
         Assert.Contains("UserGold: 100", Screen());
-        Assert.Contains("Lock", Screen());
         Run("press OK");
+        Assert.Contains("Lock", Screen());
 
         Run("press Slot 2");
         Assert.Equal("song25", SoundManager_R.Instance.audioList[0].clip.name);
@@ -38,6 +39,8 @@ public class ShopTests : GameTest
         FreePlayUIManager ui = FreePlayUIManager.instance;
         Assert.Equal("ON", ui.modeActiveText[1].text);
         Assert.Equal("OFF", ui.modeActiveText[0].text);
+        Run("press HARD");
+        Assert.Contains("ModeTitle: Hard Mode", Screen());
         Run("press Close 2");
         Run("press Close");
         Assert.Equal("main", SoundManager_R.Instance.audioList[0].clip.name);
@@ -164,6 +167,7 @@ public class SettingTests : GameTest
         Run("press Check");
         Assert.Contains("Context: 유효하지 않는 쿠폰입니다.", Screen());
         Assert.Contains("UserLevel: 2.50", Screen());
+        Run("press OK");
 
         Run("press AboutTab");
         Assert.Contains("About: A rhythm game", Screen());

@@ -56,9 +56,12 @@ public class StartTests : GameTest
         DialogUIManager.instance.SetYesNo("Buy", "Sure?", () => yes++);
         Assert.Contains("Title: Buy", Screen());
         Assert.Contains("Context: Sure?", Screen());
+        Assert.Contains("buttons: Yes, No", Screen());
+        Assert.Throws<System.ArgumentException>(() => Run("press Title"));
         Run("press No");
         Assert.Equal(0, yes);
         Assert.DoesNotContain("Sure?", Screen());
+        Assert.Contains("buttons: Title", Screen());
 
         DialogUIManager.instance.SetYesNo("Buy", "Again?", () => yes++);
         DialogUIManager.instance.SetYesNo("Buy", "Once?", () => yes += 10);
