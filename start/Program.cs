@@ -143,18 +143,21 @@ namespace Game
                 .Select(g => g.GetComponent<T>()).Where(c => c != null);
         }
 
-        static List<Button> Buttons() { return Visible<Button>().Where(b => b.interactable && !Covered(b)).ToList(); }
+        static List<Button> Buttons()
+        {
+            GameObject panel = Player.SceneObjects().LastOrDefault(g => g.activeInHierarchy
+                && g.transform.parent != null && g.transform.parent.name == "DialogCanvas");
+            return Visible<Button>().Where(b => b.interactable && !Covered(b, panel)).ToList();
+        }
 
-        // What is drawn over a button takes its touch: a shown Lock over the rest of its slot, and an
+        // What is drawn over a button takes its touch: a shown Lock over the rest of its slot, and the
         // open dialog panel, drawn over the scene, over every button but its own.
-        static bool Covered(Button b)
+        static bool Covered(Button b, GameObject panel)
         {
             Transform slot = b.transform.parent;
             for (int i = 0; slot != null && b.name != "Lock" && i < slot.childCount; i++)
                 if (slot.GetChild(i).name == "Lock" && slot.GetChild(i).gameObject.activeSelf)
                     return true;
-            GameObject panel = Player.SceneObjects().LastOrDefault(g => g.activeInHierarchy
-                && g.transform.parent != null && g.transform.parent.name == "DialogCanvas");
             if (panel == null)
                 return false;
             for (Transform t = b.transform; t != null; t = t.parent)

@@ -248,18 +248,18 @@ namespace Game
         // The file chooser panel, which no scene of the game opens; its rows list the working folder.
         static void FileChooserScene()
         {
-            GameObject canvas = Obj("FileChooser", Root("Canvas"));
-            FileChooser chooser = canvas.AddComponent<FileChooser>();
-            chooser.DirLabel = Label("Folder", canvas);
-            Label("FileLabel", canvas);
-            chooser.contentView = Obj("Content", canvas);
+            GameObject panel = Obj("FileChooser", Root("Canvas"));
+            FileChooser chooser = panel.AddComponent<FileChooser>();
+            chooser.DirLabel = Label("Folder", panel);
+            Label("FileLabel", panel);
+            chooser.contentView = Obj("Content", panel);
             GameObject row = Player.Asset("File");
             chooser.text = row.AddComponent<Text>();
             FileManager file = row.AddComponent<FileManager>();
             row.AddComponent<Button>().onClick.AddPersistentListener(file.CurrentItemSelect);
-            Press("Up", canvas, chooser.ChangeDirectoryParent);
-            Press("Confirm", canvas, chooser.Confirmfile);
-            Press("Close", canvas, chooser.CloseMenu);
+            Press("Up", panel, chooser.ChangeDirectoryParent);
+            Press("Confirm", panel, chooser.Confirmfile);
+            Press("Close", panel, chooser.CloseMenu);
         }
     }
 }
