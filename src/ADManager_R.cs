@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Holds one interstitial and the shared rewarded ad. Each Awake replaces instance, so the newest
-/// copy wins, and it survives scene loads.
+/// copy wins, and it survives scene loads; an older copy is destroyed.
 /// </summary>
 public class ADManager_R : MonoBehaviour {
     public static ADManager_R instance;
@@ -22,8 +22,27 @@ public class ADManager_R : MonoBehaviour {
 
     private void Awake()
     {
+        if (instance != null && instance != this)
+        {
+            Destroy(instance.gameObject);
+        }
         instance = this;
         DontDestroyOnLoad(gameObject);
+    }
+
+    private void OnDestroy()
+    {
+        // The rewarded ad is shared, so a destroyed copy takes its handlers off it.
+        if (this.rewardAdmob != null)
+        {
+            this.rewardAdmob.OnAdLoaded -= HandleRewardBasedVideoLoaded;
+            this.rewardAdmob.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
+            this.rewardAdmob.OnAdOpening -= HandleRewardBasedVideoOpened;
+            this.rewardAdmob.OnAdStarted -= HandleRewardBasedVideoStarted;
+            this.rewardAdmob.OnAdRewarded -= HandleRewardBasedVideoRewarded;
+            this.rewardAdmob.OnAdClosed -= HandleRewardBasedVideoClosed;
+            this.rewardAdmob.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication;
+        }
     }
 
     void Start(){
@@ -33,7 +52,12 @@ public class ADManager_R : MonoBehaviour {
 
     private void RequestFull()
     {
-        // Each request builds a new InterstitialAd and attaches the handlers to that object.
+        // Each request builds a new InterstitialAd and attaches the handlers to that object; the
+        // previous one is destroyed first.
+        if (this.fullAdmob != null)
+        {
+            this.fullAdmob.Destroy();
+        }
         this.fullAdmob = new InterstitialAd(fullAdID);
         this.fullAdmob.OnAdLoaded += HandleInterstitialLoaded;
         this.fullAdmob.OnAdFailedToLoad += HandleInterstitialFailedToLoad;
@@ -89,16 +113,19 @@ public class ADManager_R : MonoBehaviour {
 
     private void RequestReward()
     {
-        // Instance is shared, so every call adds another set of handlers. RequestReward runs once,
-        // from Start.
-        this.rewardAdmob = RewardBasedVideoAd.Instance;
-        this.rewardAdmob.OnAdLoaded += HandleRewardBasedVideoLoaded;
-        this.rewardAdmob.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
-        this.rewardAdmob.OnAdOpening += HandleRewardBasedVideoOpened;
-        this.rewardAdmob.OnAdStarted += HandleRewardBasedVideoStarted;
-        this.rewardAdmob.OnAdRewarded += HandleRewardBasedVideoRewarded;
-        this.rewardAdmob.OnAdClosed += HandleRewardBasedVideoClosed;
-        this.rewardAdmob.OnAdLeavingApplication += HandleRewardBasedVideoLeftApplication;
+        // Instance is shared, so the handlers are attached on the first call only. RequestReward
+        // runs from Start and again after each video closes.
+        if (this.rewardAdmob == null)
+        {
+            this.rewardAdmob = RewardBasedVideoAd.Instance;
+            this.rewardAdmob.OnAdLoaded += HandleRewardBasedVideoLoaded;
+            this.rewardAdmob.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
+            this.rewardAdmob.OnAdOpening += HandleRewardBasedVideoOpened;
+            this.rewardAdmob.OnAdStarted += HandleRewardBasedVideoStarted;
+            this.rewardAdmob.OnAdRewarded += HandleRewardBasedVideoRewarded;
+            this.rewardAdmob.OnAdClosed += HandleRewardBasedVideoClosed;
+            this.rewardAdmob.OnAdLeavingApplication += HandleRewardBasedVideoLeftApplication;
+        }
 
         AdRequest request;
         if (isDebug)
@@ -142,6 +169,8 @@ public class ADManager_R : MonoBehaviour {
     public void HandleRewardBasedVideoClosed(object sender, EventArgs args)
     {
         print("HandleRewardBasedVideoClosed event received");
+        // Loads the next video, so the next ShowRewardAD has one to show.
+        RequestReward();
     }
 
     public void HandleRewardBasedVideoRewarded(object sender, Reward args)

@@ -1,6 +1,7 @@
 // Stand-in for the Unity player: keeps the live objects, wakes and runs their behaviours frame by
 // frame (Awake, OnEnable, Start, Update, coroutines, OnGUI), clones hierarchies, destroys objects at
-// the end of the frame and loads scenes through the builder that the start program hands it.
+// the end of the frame, calling OnDestroy, and loads scenes through the builder that the start
+// program hands it.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -232,7 +233,11 @@ namespace UnityEngine
                     DestroyNow(child.gameObject);
                 Sleep(go);
                 foreach (Component c in go.components)
+                {
+                    if (c is MonoBehaviour b && b.awoken)
+                        Call(b, "OnDestroy");
                     c.destroyed = true;
+                }
                 go.transform.parentTransform?.children.Remove(go.transform);
                 objects.Remove(go);
             }

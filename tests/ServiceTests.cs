@@ -47,14 +47,23 @@ public class ServiceTests : GameTest
     }
 
     [Fact]
-    public void TheRewardVideoPaysTenGoldOnce()
+    public void EachRewardVideoPaysTenGoldOnce()
     {
         OpenShop();
         Run("press ViewAD");
         Assert.Contains("UserGold: 310", Screen());
         Assert.Equal(310, PlayerPrefs.GetInt("PlayerData_Gold"));
         Run("press ViewAD");
-        Assert.Contains("UserGold: 310", Screen());
+        Assert.Contains("UserGold: 320", Screen());
+
+        // The first scene loaded again brings a second ad manager, and a view still pays once.
+        Run("press Close");
+        Run("scene Boot");
+        Run("press Title");
+        Run("press FreePlay");
+        Run("press Purchase");
+        Run("press ViewAD");
+        Assert.Contains("UserGold: 330", Screen());
     }
 
     [Fact]
