@@ -59,12 +59,15 @@ public class FileChooser : MonoBehaviour
 
     public void ChangeDirectory(string fileName)
     {
-        currentPath = currentPath = currentPath + "/" + fileName;
+        // The folder is read before currentPath moves, so one that can't be read leaves the browser
+        // where it was.
+        string path = currentPath + "/" + fileName;
 
+        directories = Directory.GetDirectories(path);
+        files = Directory.GetFiles(path);
+
+        currentPath = path;
         DirLabel.text = currentPath;
-
-        directories = Directory.GetDirectories(currentPath);
-        files = Directory.GetFiles(currentPath);
 
         DrawDirectoryList();
     }

@@ -51,6 +51,7 @@ public class ObbDownLoader : MonoBehaviour
 			{
 				SceneManager.LoadScene(nextScene);
 			}
+			www.Dispose();
 		}
 	}
 }

@@ -155,6 +155,8 @@ namespace UnityEngine
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+
+        public void Dispose() { }
     }
 
     public class GUIStyle
