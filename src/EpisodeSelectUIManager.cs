@@ -114,6 +114,13 @@ public class EpisodeSelectUIManager : MonoBehaviour
             prevAlbum.gameObject.SetActive(false);
             prevBtn[0].SetActive(false);
             prevBtn[1].SetActive(false);
+            // A first episode that is also the last hides the next side too.
+            if (currentEpisode >= EpisodeDB_R.instance.EpisodeList.Count - 1)
+            {
+                nextAlbum.gameObject.SetActive(false);
+                nextBtn[0].SetActive(false);
+                nextBtn[1].SetActive(false);
+            }
         }
         else if (currentEpisode >= EpisodeDB_R.instance.EpisodeList.Count - 1)
         {
@@ -137,7 +144,7 @@ public class EpisodeSelectUIManager : MonoBehaviour
         // hidden albums are not read out of range.
         if (currentEpisode - 1 < 1)
         {
-            ChangeData(false, true);
+            ChangeData(false, currentEpisode < EpisodeDB_R.instance.EpisodeList.Count - 1);
         }
         else if (currentEpisode >= EpisodeDB_R.instance.EpisodeList.Count - 1)
         {
@@ -163,6 +170,10 @@ public class EpisodeSelectUIManager : MonoBehaviour
             prevAlbum.gameObject.SetActive(false);
             prevBtn[0].SetActive(false);
             prevBtn[1].SetActive(false);
+            // Coming back from the last episode, the next side shows again.
+            nextAlbum.gameObject.SetActive(true);
+            nextBtn[0].SetActive(true);
+            nextBtn[1].SetActive(true);
             ChangeData(false, true);
         }
         else
@@ -191,6 +202,10 @@ public class EpisodeSelectUIManager : MonoBehaviour
             nextAlbum.gameObject.SetActive(false);
             nextBtn[0].SetActive(false);
             nextBtn[1].SetActive(false);
+            // Coming from the first episode, the prev side shows again.
+            prevAlbum.gameObject.SetActive(true);
+            prevBtn[0].SetActive(true);
+            prevBtn[1].SetActive(true);
             ChangeData(true, false);
 
         }

@@ -66,10 +66,9 @@ public class FreePlayUIManager : MonoBehaviour
     void CreateSlots()
     {
         musics = MusicDB_R.instance.FindMusicWithFreePlay();
-        // Slots are laid out in two rows, so the width counts columns as Count / 2 with integer
-        // division. With 7 songs that gives 3 columns, and the last slot sits in a fourth column
-        // past the computed width.
-        scollList.GetComponent<RectTransform>().sizeDelta = new Vector2(((slotSize.x + marginVector2.x) * (musics.Count / 2) + marginVector2.x), 600);
+        // Slots are laid out in two rows, so the width counts columns as (Count + 1) / 2, rounding
+        // up: 7 songs take 4 columns.
+        scollList.GetComponent<RectTransform>().sizeDelta = new Vector2(((slotSize.x + marginVector2.x) * ((musics.Count + 1) / 2) + marginVector2.x), 600);
 
         scollList.GetComponent<RectTransform>().anchoredPosition = new Vector2(scollList.GetComponent<RectTransform>().anchoredPosition.x, 600);
         //길이 게산

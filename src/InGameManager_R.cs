@@ -214,7 +214,7 @@ public class InGameManager_R : MonoBehaviour
 
         // Set in-game param
         sync = PlayerDBManager_R.Instance.sync * 0.1f + SoundManager_R.Instance.defaultSync;
-        float.TryParse(musicData.Bpm, out bpm);
+        float.TryParse(musicData.Bpm, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out bpm);
 
         string xmlData = musicData.LoadNoteData(difficultLabel).text;
 

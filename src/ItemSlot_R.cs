@@ -45,7 +45,7 @@ public class ItemSlot_R : MonoBehaviour
     /// <summary>
     /// Every 1.5 seconds the icon gets one of five colours. Up to five draws try to find a colour
     /// not among the last three used. If all five miss, the last draw is used anyway. icon is only
-    /// set when the item has an Icon, so SetData must have given one.
+    /// set when the item has an Icon; without one no colour is given.
     /// </summary>
     IEnumerator ColorSwipe()
     {
@@ -93,7 +93,10 @@ public class ItemSlot_R : MonoBehaviour
                     break;
             }
 
-            icon.color = colors;
+            if (icon != null)
+            {
+                icon.color = colors;
+            }
         }
     }
 

@@ -38,14 +38,14 @@ public class MainUIManager : MonoBehaviour
     }
     static UnityEngine.Events.UnityAction bc;
     /// <summary>
-    /// On Android the back key maps to Escape. GetKey stays true while the key is held, so the quit
-    /// prompt is requested on every frame of the press.
+    /// On Android the back key maps to Escape. GetKeyDown is true only on the frame the key goes
+    /// down, so the quit prompt is requested once per press.
     /// </summary>
     private void Update()
     {
         if(Application.platform == RuntimePlatform.Android)
         {
-            if(Input.GetKey(KeyCode.Escape))
+            if(Input.GetKeyDown(KeyCode.Escape))
             {
                 DialogUIManager.instance.SetYesNo("Notice", "종료하시겠습니까?", Application.Quit);
             }

@@ -201,7 +201,7 @@ public class MusicSelectUIManager_R : MonoBehaviour
         backgroundAlbumArt.sprite = album;       // 백그라운드 앨벙 이미지를 변경
         currentMusicName.text = musics[currentMusic].Name;           // 현재 곡 이름을 변경
         currentComposer.text = musics[currentMusic].Composer;        // 현재 곡 컴포저를 변경
-        currentBpm.text = "BPM " + Mathf.Round(float.Parse(musics[currentMusic].Bpm));    // 그 곡의 BPM을 변경
+        currentBpm.text = "BPM " + Mathf.Round(float.Parse(musics[currentMusic].Bpm, System.Globalization.CultureInfo.InvariantCulture));    // 그 곡의 BPM을 변경
 
         if (SoundManager_R.Instance.isPrevPlayed)
         {
@@ -364,7 +364,7 @@ public class MusicSelectUIManager_R : MonoBehaviour
     public void OnOpenPlayReady()
     {
         PlayerDBManager_R.Instance.SavePlayerData();
-        playReadyBpm.text = "BPM " + Mathf.Round(float.Parse( musics[currentMusic].Bpm));    // 그 곡의 BPM을 변경
+        playReadyBpm.text = "BPM " + Mathf.Round(float.Parse( musics[currentMusic].Bpm, System.Globalization.CultureInfo.InvariantCulture));    // 그 곡의 BPM을 변경
         playReadyComposer.text = musics[currentMusic].Composer;
         playReadyBpm.rectTransform.localPosition = new Vector3(playReadyComposer.rectTransform.localPosition.x - (playReadyComposer.preferredWidth + 30.0f), playReadyBpm.rectTransform.localPosition.y, playReadyBpm.rectTransform.localPosition.z);
         playReadyMusicName.text = musics[currentMusic].Name;           // 현재 곡 이름을 변경

@@ -64,7 +64,7 @@ public class ResultUIManager_R : MonoBehaviour {
         backgroundAlbumArt.sprite = music.LoadAlbumArt();
         musicName.text = music.Name;
         musicComposer.text = music.Composer;
-        musicBpm.text = "BPM " + Mathf.Round(float.Parse(music.Bpm)).ToString();
+        musicBpm.text = "BPM " + Mathf.Round(float.Parse(music.Bpm, System.Globalization.CultureInfo.InvariantCulture)).ToString();
 
         score.text = string.Format("{0:D7}", PlayerDBManager_R.Instance.score);
         judge.text = string.Format("{0:F1}", PlayerDBManager_R.Instance.judge) + "%";

@@ -15,8 +15,7 @@ public class SkinItem_R
     public int ID; 
     public int reqGold; 
     /// <summary>
-    /// This is a GameObject concatenated into a path, so the load key comes from its string form
-    /// rather than a plain file name.
+    /// The icon prefab; LoadIcon loads the sprite of the same name.
     /// </summary>
     public GameObject Icon; 
     public string InGame;
@@ -31,7 +30,7 @@ public class SkinItem_R
         // handle null either way.
         try
         {
-            return Resources.Load<Sprite>("2D/Skin/Icon/" + Icon);
+            return Resources.Load<Sprite>("2D/Skin/Icon/" + Icon.name);
         }
         catch (System.Exception e)
         {

@@ -104,13 +104,15 @@ public class SoundManager_R : MonoBehaviour
     public void LoadMainBGM()
     {
         // Resumes the main track from where it was left, but only when switching back to it from
-        // another clip.
-        if (audioList[0].clip != mainBGM)
+        // another clip. The time is set once the main track is back, as the swap resets it.
+        bool resume = audioList[0].clip != mainBGM;
+
+        PlayBGM(mainBGM);
+
+        if (resume)
         {
             audioList[0].time = mainBGMSavedTime;
         }
-
-        PlayBGM(mainBGM);
     }
 
     /// <summary>

@@ -129,6 +129,8 @@ public class StoryViewer_R : MonoBehaviour
                 if ((reading[i] == string.Empty) || (reading[i] == "\n") || (reading[i] == null) || (reading[i] == "\r"))
                 {
                     reading.RemoveAt(i);
+                    // Steps back so the piece that moves into i is tested too.
+                    i--;
                 }
             }
             // "BG" is tested before "F" and the name branch. A background block shows no text and

@@ -70,6 +70,7 @@ namespace UnityEngine
         {
             isPlaying = false;
             paused = false;
+            time = 0;
         }
 
         public void Pause()

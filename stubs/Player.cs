@@ -93,6 +93,7 @@ namespace UnityEngine
 
         static void EndOfFrame()
         {
+            Input.EndFrame();
             foreach (KeyValuePair<Object, double> due in destroyQueue.Where(d => d.Value <= time + 1e-6).ToList())
             {
                 destroyQueue.Remove(due);

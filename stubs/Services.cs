@@ -116,10 +116,12 @@ namespace UnityEngine
         public static bool multiTouchEnabled;
         public static Touch[] touches = new Touch[0];
         public static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> lastFrameKeys = new HashSet<KeyCode>();
         public static Vector3 mousePosition;
 
         public static int touchCount { get { return touches.Length; } }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { return keys.Contains(key) && !lastFrameKeys.Contains(key); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonDown(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
@@ -128,7 +130,14 @@ namespace UnityEngine
         {
             touches = new Touch[0];
             keys.Clear();
+            lastFrameKeys.Clear();
             touchSupported = true;
+        }
+
+        internal static void EndFrame()
+        {
+            lastFrameKeys.Clear();
+            lastFrameKeys.UnionWith(keys);
         }
     }
 

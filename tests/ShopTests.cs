@@ -11,6 +11,9 @@ public class ShopTests : GameTest
         Run("press Title");
         Run("press FreePlay");
         Assert.Contains("buttons: Purchase, Back, Slot, Lock, Lock 2", Screen());
+        FreePlayUIManager ui = FreePlayUIManager.instance;
+        // Three songs fill two columns of the two-row list.
+        Assert.Equal((ui.slotSize.x + ui.marginVector2.x) * 2 + ui.marginVector2.x, ui.scollList.GetComponent<RectTransform>().sizeDelta.x);
 
         Run("press Lock");
         Assert.Contains("Context: Blue Hour의 잠금을 해제 하시겠습니까?", Screen());
@@ -36,7 +39,6 @@ public class ShopTests : GameTest
         Run("press GHOST");
         Assert.Contains("ModeTitle: Ghost Mode", Screen());
         Assert.True(PlayerDBManager_R.Instance.ghostMod);
-        FreePlayUIManager ui = FreePlayUIManager.instance;
         Assert.Equal("ON", ui.modeActiveText[1].text);
         Assert.Equal("OFF", ui.modeActiveText[0].text);
         Run("press HARD");

@@ -28,12 +28,28 @@ public class StoryTests : GameTest
 
         for (int i = 0; i < 4; i++)
             Run("press Prev");
+        AudioSource music = SoundManager_R.Instance.audioList[0];
+        float mainTime = music.time;
         Run("press Play");
         Assert.Equal("MusicSelect_R", Player.activeScene);
         Assert.Equal(1, PlayerDBManager_R.Instance.episode);
         Run("press Back");
+        Assert.Equal("main", music.clip.name);
+        Assert.True(music.time >= mainTime);
         Run("press Back");
         Assert.Equal("Main_R", Player.activeScene);
+
+        // With three episodes each edge still offers the way back; with two, neither side shows.
+        Run("press Story");
+        EpisodeDB_R.instance.EpisodeList.RemoveRange(3, 3);
+        Run("press Next");
+        Assert.Contains("Prev", Screen());
+        Run("press Prev");
+        Assert.Contains("Next", Screen());
+        EpisodeDB_R.instance.EpisodeList.RemoveAt(2);
+        ((EpisodeSelectUIManager)Object.FindObjectOfType(typeof(EpisodeSelectUIManager))).LoadCurrentEpisode();
+        Assert.DoesNotContain("Next", Screen());
+        Assert.DoesNotContain("Prev", Screen());
     }
 
     [Fact]
@@ -75,6 +91,17 @@ public class StoryTests : GameTest
         Run("press Next");
         Assert.Equal("Album_R", Player.activeScene);
         Assert.True(PlayerPrefs.HasKey("PlayerData_Episode"));
+
+        // Two blank lines inside a block are both dropped, so the line after them is still read.
+        Run("press Story");
+        viewer = (StoryViewer_R)Object.FindObjectOfType(typeof(StoryViewer_R));
+        viewer.sortStr = new[] { "앨리스\nOne.\n\n\nTwo." };
+        viewer.totalCnt = -1;
+        viewer.NextPersonContent();
+        Run("press Screen");
+        Run("press Next");
+        Run("press Screen");
+        Assert.Contains("Content: Two.", Screen());
     }
 
     [Fact]
