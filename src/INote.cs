@@ -146,7 +146,7 @@ public class SwipeNote : INote
 
     public override string toString()
     {
-        string temp = "{\"joint\":" + joint + ",\"beat\":" + beat + ",\"direction\":" + direction + "}";
+        string temp = "{\"joint\":" + joint + ",\"beat\":" + beat + ",\"direction\":\"" + direction + "\"}";
         return temp;
     }
 }

@@ -221,6 +221,11 @@ public class InGameManager_R : MonoBehaviour
         // Must run before CalculateNoteCountAndScore and the mode setters, which all read
         // noteList.
         TranslateNoteData(xmlData);
+        // A chart that failed to parse leaves noteData null; play then never advances.
+        if (noteData == null)
+        {
+            return;
+        }
 
         CalculateNoteCountAndScore();
 
@@ -291,7 +296,7 @@ public class InGameManager_R : MonoBehaviour
         NoteJudgement.instance.NoteJudgementStart();
         NoteSkinDB.instance.Initialize();
 
-        StartCoroutine(StartRoutine());
+        StartCoroutine("StartRoutine");
 
         // Update does nothing until this is set, so it must stay the last step of Start.
         initialiezed = true;
@@ -397,7 +402,7 @@ public class InGameManager_R : MonoBehaviour
         }
         else
         {
-            scoreText = "<color=#808080ff>0000000</color>";
+            scoreText = "<color=#808080ff>00000000</color>";
         }
 
         uiScore.text = scoreText;
@@ -941,7 +946,7 @@ public class InGameManager_R : MonoBehaviour
 
     public void OnMusicSelectReleased()
     {
-        StopCoroutine(StartRoutine());
+        StopCoroutine("StartRoutine");
 
         SoundManager_R.Instance.StopBGM();
         if (PlayerDBManager_R.Instance.howJoinInGame == 1)
@@ -958,7 +963,7 @@ public class InGameManager_R : MonoBehaviour
 
     public void OnRestartReleased()
     {
-        StopCoroutine(StartRoutine());
+        StopCoroutine("StartRoutine");
 
         SoundManager_R.Instance.StopBGM();
         SceneManager_R.Instance.InGameScene();

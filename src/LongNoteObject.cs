@@ -160,8 +160,7 @@ public class LongNoteObject : INoteObject
                 lastEffectedBeat = InGameManager_R.instance.nowJoint * 32 + InGameManager_R.instance.nowBeat;
                 InGameManager_R.instance.JudgeNoteObject(this, 1, false);
             }
-
-            if (newPosition.y < InGameManager_R.noteDisappearLine)
+            else if (newPosition.y < InGameManager_R.noteDisappearLine)
             {
                 InGameManager_R.instance.JudgeNoteObject(this, 0);
                 InGameManager_R.instance.judgements[0]++;

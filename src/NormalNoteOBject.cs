@@ -37,9 +37,8 @@ public class NormalNoteObject : INoteObject
             InGameManager_R.instance.JudgeNoteObject(this, 1);
             Destroy(gameObject);
         }
-
         // A note that falls past the Good window without being hit is judged a miss.
-        if(newPosition.y < InGameManager_R.noteDisappearLine)
+        else if(newPosition.y < InGameManager_R.noteDisappearLine)
         {
             InGameManager_R.instance.JudgeNoteObject(this, 0);
             Destroy(gameObject);

@@ -198,9 +198,10 @@ public class ResultUIManager_R : MonoBehaviour {
                 break;
         }
 
-        // Unlocks are checked only when this play raised the level by a full point. Since the
-        // largest gain is 1.4, only the two top ranks can trigger this.
-        if ((beforeLevel + 1f) <= PlayerDBManager_R.Instance.level)
+        // Unlocks are checked only when this play raised the level by a full point, or to the cap
+        // of 20, where the clamp leaves less than a point. Below the cap, since the largest gain
+        // is 1.4, only the two top ranks can trigger this.
+        if (Mathf.Min(beforeLevel + 1f, 20f) <= PlayerDBManager_R.Instance.level)
         {
             // Each case moves lockEpisode up by one step, at levels 3, 7, 13 and 20, so at most
             // one episode unlocks per play.
@@ -272,7 +273,7 @@ public class ResultUIManager_R : MonoBehaviour {
         Texture2D texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         byte[] png = texture.EncodeToPNG();
-        File.WriteAllBytes(Application.persistentDataPath + ScreenShotName, png);
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, ScreenShotName), png);
         string dftString = string.Empty;
         switch (PlayerDBManager_R.Instance.difficulty)
         {
@@ -287,7 +288,7 @@ public class ResultUIManager_R : MonoBehaviour {
                 break;
         }
         SWorker.SocialWorker.CreateChooser(music.Name + " " + dftString + "를 플레이 하고 " + PlayerDBManager_R.Instance.score + "점을 얻었어! " +
-        "너도 같이 Travel Square하자!지금 다운로드 : https://download.example/app", Application.persistentDataPath + ScreenShotName, null);
+        "너도 같이 Travel Square하자!지금 다운로드 : https://download.example/app", Path.Combine(Application.persistentDataPath, ScreenShotName), null);
         // Frees the texture; the PNG file stays on disk.
         DestroyObject(texture);
     }

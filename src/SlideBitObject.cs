@@ -24,8 +24,7 @@ public class SlideBitObject : INoteObject
             InGameManager_R.instance.JudgeNoteObject(this, 1, true, true);
             Destroy(gameObject);
         }
-
-        if (localPos.y < InGameManager_R.noteDisappearLine)
+        else if (localPos.y < InGameManager_R.noteDisappearLine)
         {
             InGameManager_R.instance.JudgeNoteObject(this, 0, true, true);
             Destroy(gameObject);

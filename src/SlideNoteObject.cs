@@ -128,8 +128,7 @@ public class SlideNoteObject : INoteObject
 
                 SoundManager_R.Instance.PlayNoteHit(1);
             }
-
-            if (localPos.y < InGameManager_R.noteDisappearLine)
+            else if (localPos.y < InGameManager_R.noteDisappearLine)
             {
                 if (endSlideNote != null)
                 {

@@ -59,8 +59,7 @@ public class SwipeNoteObject : INoteObject
             InGameManager_R.instance.JudgeNoteObject(this, 1, true, true);
             Destroy(gameObject);
         }
-
-        if (localPos.z < InGameManager_R.noteDisappearLine)
+        else if (localPos.z < InGameManager_R.noteDisappearLine)
         {
             InGameManager_R.instance.JudgeNoteObject(this, 0, true, true);
 

@@ -97,7 +97,7 @@ public class TouchManager : MonoBehaviour {
                     touches[fingerId].SetTouchDelatDistance();
                     touches[fingerId].SetSidePosition();
 
-                    if (t.phase == TouchPhase.Ended)
+                    if (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)
                     {
                         touches[fingerId].state = TouchState.Release;
                     }

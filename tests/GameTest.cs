@@ -8,7 +8,7 @@ using Xunit;
 /// <summary>Each test starts the engine afresh, with its own empty data folder.</summary>
 public abstract class GameTest : IDisposable
 {
-    // The share screenshot lands beside the data folder, so both go in a folder of the test's own.
+    // The data folder, where the share screenshot lands too, goes in a folder of the test's own.
     readonly string testPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
     protected string dataPath { get { return Path.Combine(testPath, "saves"); } }
 

@@ -186,7 +186,7 @@ public class PlayTests : GameTest
         Run("press OK");
         Run("press Share");
         Assert.Contains(Debug.logs, l => l.StartsWith("share: First Light Basic") && l.Contains(".png"));
-        byte[] png = System.IO.File.ReadAllBytes(System.IO.Directory.GetFiles(System.IO.Path.GetDirectoryName(dataPath), "*.png")[0]);
+        byte[] png = System.IO.File.ReadAllBytes(System.IO.Directory.GetFiles(dataPath, "*.png")[0]);
         Assert.Equal(new byte[] { 137, 80, 78, 71 }, png[..4]);
 
         int gold = db.gold;
@@ -198,6 +198,14 @@ public class PlayTests : GameTest
         Assert.Equal("MusicSelect_R", Player.activeScene);
         Assert.Contains("Score: 0010000", Screen());
         Assert.Contains("Judge: 100.00%", Screen());
+
+        // A play that reaches the cap of 20 with less than a point of gain still unlocks.
+        db.level = 19.5f;
+        db.lockEpisode = 4;
+        InGameManager_R.playFinished = true;
+        Run("scene Result_R");
+        Assert.Equal(20f, db.level);
+        Assert.Equal(5, db.lockEpisode);
     }
 
     [Fact]
