@@ -52,12 +52,7 @@ public class ADManager_R : MonoBehaviour {
 
     private void RequestFull()
     {
-        // Each request builds a new InterstitialAd and attaches the handlers to that object; the
-        // previous one is destroyed first.
-        if (this.fullAdmob != null)
-        {
-            this.fullAdmob.Destroy();
-        }
+        // Each request builds a new InterstitialAd and attaches the handlers to that object.
         this.fullAdmob = new InterstitialAd(fullAdID);
         this.fullAdmob.OnAdLoaded += HandleInterstitialLoaded;
         this.fullAdmob.OnAdFailedToLoad += HandleInterstitialFailedToLoad;
@@ -76,12 +71,14 @@ public class ADManager_R : MonoBehaviour {
     }
 
     public void ShowFullAD(){
-        // Every call starts a new load. After showing, the next call has a fresh ad; when nothing
-        // is loaded, this call only loads.
+        // Every call starts a new load. After showing, the next call has a fresh ad, and the shown
+        // one is destroyed once closed; when nothing is loaded, this call destroys the unloaded ad
+        // and only loads.
         if(fullAdmob.IsLoaded()){
             this.fullAdmob.Show();
             RequestFull();
         }else{
+            this.fullAdmob.Destroy();
             RequestFull();
         }
     }
@@ -104,6 +101,7 @@ public class ADManager_R : MonoBehaviour {
     public void HandleInterstitialClosed(object sender, EventArgs args)
     {
         print("HandleInterstitialClosed event received");
+        ((InterstitialAd)sender).Destroy();
     }
 
     public void HandleInterstitialLeftApplication(object sender, EventArgs args)

@@ -198,9 +198,9 @@ public class ResultUIManager_R : MonoBehaviour {
                 break;
         }
 
-        // Unlocks are checked only when this play raised the level by a full point, or to the cap
-        // of 20, where the clamp leaves less than a point. Below the cap, since the largest gain
-        // is 1.4, only the two top ranks can trigger this.
+        // Unlocks are checked only when this play raised the level by a full point, or when the
+        // level stands at the cap of 20, where the clamp leaves less than a point of gain. Below
+        // the cap, since the largest gain is 1.4, only the two top ranks can trigger this.
         if (Mathf.Min(beforeLevel + 1f, 20f) <= PlayerDBManager_R.Instance.level)
         {
             // Each case moves lockEpisode up by one step, at levels 3, 7, 13 and 20, so at most
